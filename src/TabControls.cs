@@ -1,0 +1,494 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using Microsoft.VisualBasic;
+
+namespace draroVel
+{
+  public class TabControls : TabControl
+  {
+    public delegate void TabCloseEventHandler();
+    public event TabCloseEventHandler TabClose;
+
+    private Color txtColor;
+
+    public Color zColorBottom
+    {
+      get { return txtColor; }
+      set { txtColor = value; Invalidate(); }
+    }
+
+    private Color metLColor;
+
+    public Color zMetroLineColor2
+    {
+      get { return metLColor; }
+      set { metLColor = value; Invalidate(); }
+    }
+
+		private Color acC;
+		
+    public Color zActiveTabColor {
+      get { return acC; }
+      set { acC = value; Invalidate(); }
+		}
+
+    private Color metLColor2;
+
+    public Color zMetroLineColor
+    {
+      get { return metLColor2; }
+      set { metLColor2 = value; Invalidate(); }
+    }
+    private Color aTC;
+
+    public Color zActiveTextColor
+    {
+      get { return aTC; }
+      set { aTC = value; Invalidate(); }
+    }
+    private Color aITC;
+
+    public Color zInactiveTextColor
+    {
+      get { return aITC; }
+      set { aITC = value; Invalidate(); }
+    }
+		private Color aITaC;
+		
+    public Color zInactiveTabColor {
+      get { return aITaC; }
+      set { aITaC = value; Invalidate(); }
+		}
+		
+		private TabStyle zTS;
+		public enum TabStyle {
+      Metro,
+      Office2013,
+      Office2016
+		}
+		
+    public TabStyle zTabStyle
+    {
+      get { return zTS; }
+      set { zTS = value; Invalidate(); }
+		}
+
+    private bool CBT;
+
+    public bool zAddCloseButton
+    {
+      get { return CBT; }
+      set { CBT = value; Invalidate(); }
+    }
+
+    public TabControls()
+      : base()
+    {
+      SetStyle(ControlStyles.UserPaint, true);
+      Padding = new Point(9, 0);
+      ItemSize = new Size(0, 30);
+
+			txtColor = Color.White;
+			metLColor = Color.Yellow;
+			metLColor2 = Color.Gray;
+			acC = SystemColors.ButtonHighlight;
+			zTS = TabStyle.Office2013;
+			CBT = true;
+			aTC = SystemColors.ControlText;
+			aITC = SystemColors.ControlText;
+			aITaC = SystemColors.HotTrack;
+			
+      SetStyle(ControlStyles.SupportsTransparentBackColor, true);
+      SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
+      SetStyle(ControlStyles.ResizeRedraw, true);
+      ResizeRedraw = true;
+    }
+
+    protected override void OnPaint(PaintEventArgs e)
+    {
+      e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
+      PaintTransparentBackground(e.Graphics, ClientRectangle);
+      if (TabCount > 0)
+        for (int i = 0; i <= TabCount - 1; i++)
+          PaintTab(e, i);
+      switch (zTS) {
+        case TabStyle.Metro:
+          OnPaintMetro(e);
+          break;
+        case TabStyle.Office2013:
+          OnPaintOff13(e);
+          break;
+        case TabStyle.Office2016:
+          OnPaintOff16(e);
+          break;
+      }
+		}
+		
+		private void OnPaintMetro(PaintEventArgs e) {
+			Pen aPen = new Pen(metLColor, 6f);
+			switch (SelectedIndex) {
+				case var @case when @case == 0:
+					Rectangle s = GetTabRect(SelectedIndex);
+					var q = s.Right;
+					e.Graphics.DrawLine(aPen, s.Left, s.Bottom + 1, q, s.Bottom + 1);
+					break;
+				case var case1 when case1 == -1: //No tabcontrols in tabcontrol
+					break;
+				default:
+					Rectangle rect = GetTabRect(SelectedIndex);
+					var Right = rect.Right;
+					e.Graphics.DrawLine(aPen, rect.Left , rect.Bottom + 1, Right, rect.Bottom + 1);
+					break;
+			}
+
+			if (TabCount > 0) {
+				for (int i = 0, loopTo = TabCount - 1; i <= loopTo; i++) {
+					if (SelectedIndex != i) {
+						var rect = GetTabRect(i);
+						var Right = rect.Right;
+						e.Graphics.DrawLine(new Pen(metLColor2, 6f), rect.Left, rect.Bottom + 1, Right, rect.Bottom + 1);
+					}
+				}
+			}
+			aPen.Dispose();
+		}
+		
+		private void OnPaintOff13(PaintEventArgs e) {
+			Pen cPen = new Pen(acC, 3f);
+			Rectangle bordB;
+			if (TabCount > 0) {
+				bordB = TabPages[0].Bounds;
+				if (SelectedTab != null) {
+					bordB = SelectedTab.Bounds;
+				}
+				bordB.Inflate(2, 2);
+				ControlPaint.DrawBorder(e.Graphics, bordB, SystemColors.ControlDarkDark, ButtonBorderStyle.Solid);
+			}
+			switch (SelectedIndex) {
+				case var @case when @case == 0:
+					Rectangle s = GetTabRect(SelectedIndex);
+					var q = s.Right;
+					e.Graphics.DrawLine(cPen, s.Left, s.Bottom + 1, q - 1, s.Bottom + 1);
+					break;
+				case var case1 when case1 == -1: //No tabcontrols in tabcontrol
+					break;
+				default:
+					Rectangle rect = GetTabRect(SelectedIndex);
+					var Right = rect.Right;
+					e.Graphics.DrawLine(cPen, rect.Left + 1, rect.Bottom + 1, Right - 1, rect.Bottom + 1);
+					break;
+			}
+			cPen.Dispose();
+		}
+		
+		private void OnPaintOff16(PaintEventArgs e) {
+			Pen cPen = new Pen(acC, 6f);
+			switch (SelectedIndex) {
+				case var @case when @case == 0:
+					Rectangle s = GetTabRect(SelectedIndex);
+					var q = s.Right;
+					e.Graphics.DrawLine(cPen, s.Left + 3, s.Bottom + 1, q - 1, s.Bottom + 1);
+					break;
+				case var case1 when case1 == -1: //No tabcontrols in tabcontrol
+					break;
+				default:
+					Rectangle rect = GetTabRect(SelectedIndex);
+					var Right = rect.Right;
+					e.Graphics.DrawLine(cPen, rect.Left + 1, rect.Bottom + 1, Right - 1, rect.Bottom + 1);
+					break;
+			}
+			cPen.Dispose();
+			if (TabPages.Count == 0) {
+				return;
+			}
+			Rectangle lastTab = GetTabRect(TabPages.Count - 1);
+			RectangleF lastTabStripRec = new RectangleF(lastTab.X + lastTab.Width, lastTab.Y, Width - 5 - (lastTab.X + lastTab.Width), lastTab.Height + 2);
+			e.Graphics.FillRectangle(new SolidBrush(aITaC), lastTabStripRec);
+		}
+
+    protected void PaintTransparentBackground(Graphics g, Rectangle clipRect)
+    {
+      if ((Parent != null))
+      {
+        clipRect.Offset(Location);
+        PaintEventArgs e = new PaintEventArgs(g, clipRect);
+        GraphicsState state = g.Save();
+        g.SmoothingMode = SmoothingMode.HighSpeed;
+        try
+        {
+          g.TranslateTransform((float)(0 - Location.X), (float)(0 - Location.Y));
+          InvokePaintBackground((Control)Parent, e);
+          InvokePaint((Control)Parent, e);
+        }
+        finally
+        {
+          g.Restore(state);
+          clipRect.Offset(0 - Location.X, 0 - Location.Y);
+        }
+      }
+      else
+      { 
+				LinearGradientBrush gBrush = new LinearGradientBrush(this.Bounds, Color.Yellow, SystemColors.ControlLight, LinearGradientMode.Vertical);
+        g.FillRectangle(new SolidBrush(Color.Yellow), this.Bounds);
+				gBrush.Dispose();
+
+			}
+    }
+
+    private void PaintTab(PaintEventArgs e, int index)
+    {
+      GraphicsPath path = GetPath(index);
+			switch (zTS) {
+				case TabStyle.Metro:
+					PaintTabBackgroundMetro(e.Graphics, index, path);
+					PaintTabTextMetro(e.Graphics, index);
+					if (CBT) {
+						PaintCloseButton(e.Graphics, index);
+					}
+					break;
+				case TabStyle.Office2013:
+					path = GetPathN(index);
+					PaintTabBackgroundOff13(e.Graphics, index, path);
+					PaintTabBorder(e.Graphics, index);
+					PaintTabTextOff13(e.Graphics, index);
+					if (CBT) {
+						PaintCloseButton(e.Graphics, index);
+					}
+					break;
+				case TabStyle.Office2016:
+					path = GetPathN2(index);
+					PaintTabBackgroundOff16(e.Graphics, index, path);
+					PaintTabTextOff16(e.Graphics, index);
+					if (CBT) {
+						PaintCloseButton(e.Graphics, index);
+					}
+					break;
+			}
+    }
+
+    private GraphicsPath GetPath(int index)
+    {
+      GraphicsPath path = new GraphicsPath();
+      path.Reset();
+      Rectangle r = GetTabRect(index);
+      if ((index == 0))
+      {
+        path.AddLine(r.Left + 1, r.Top, r.Right - 1, r.Top);
+        path.AddLine(r.Right - 1, r.Top + 1, r.Right - 1, r.Bottom + 1);
+        path.AddLine(r.Right - 1, r.Bottom + 1, r.Left + 1, r.Bottom + 1);
+      }
+      else
+      {
+        path.AddLine(r.Left + 1, r.Top, r.Right - 1, r.Top);
+        path.AddLine(r.Right - 1, r.Top + 1, r.Right - 1, r.Bottom + 1);
+        path.AddLine(r.Right - 1, r.Bottom + 1, r.Left + 1, r.Bottom + 1);
+      }
+      return path;
+    }
+
+    private GraphicsPath GetPathN(int index)
+    {
+      GraphicsPath path = new GraphicsPath();
+      path.Reset();
+      Rectangle r = GetTabRect(index);
+      if ((index == 0))
+      {
+        path.AddLine(r.Left + 2, r.Top, r.Right - 1, r.Top);
+        path.AddLine(r.Right - 1, r.Top + 1, r.Right - 1, r.Bottom + 1);
+        path.AddLine(r.Right - 1, r.Bottom + 1, r.Left + 1, r.Bottom + 1);
+        path.AddLine(r.Left, r.Bottom - 2, r.Left, r.Top);
+      }
+      else
+      {
+        path.AddLine(r.Left + 1, r.Top, r.Right - 1, r.Top);
+        path.AddLine(r.Right - 1, r.Top + 1, r.Right - 1, r.Bottom);
+        path.AddLine(r.Right - 1, r.Bottom + 3, r.Left, r.Bottom + 3);
+        path.AddLine(r.Left, r.Bottom, r.Left, r.Top);
+      }
+      return path;
+    }
+
+    private GraphicsPath GetPathN2(int index)
+    {
+      GraphicsPath path = new GraphicsPath();
+      path.Reset();
+      Rectangle r = GetTabRect(index);
+      if ((index == 0))
+      {
+        path.AddLine(r.Left + 2, r.Top, r.Right + 1, r.Top);
+        path.AddLine(r.Right + 1, r.Bottom + 2, r.Left + 2, r.Bottom + 2);
+      }
+      else
+      {
+        path.AddLine(r.Left - 1, r.Top, r.Right - 1, r.Top);
+        path.AddLine(r.Right + 1, r.Top + 1, r.Right + 1, r.Bottom);
+        path.AddLine(r.Right, r.Bottom + 3, r.Left, r.Bottom + 3);
+        path.AddLine(r.Left, r.Bottom, r.Left, r.Top);
+      }
+      return path;
+    }
+    
+    private void PaintTabBackgroundMetro(Graphics graph, int index, GraphicsPath path)
+    {
+      Rectangle r = GetTabRect(index);
+			if ((r.Height > 1 & r.Width > 1))
+			{
+				Brush br = new SolidBrush(Color.Transparent);
+				if ((index == SelectedIndex))
+				{
+					br = new SolidBrush(Color.Transparent);
+				}
+				graph.FillPath(br, path);
+				br.Dispose();
+			}
+    }
+
+    private void PaintTabBackgroundOff13(Graphics graph, int index, GraphicsPath path)
+    {
+      Rectangle r = GetTabRect(index);
+      if ((r.Height > 1 & r.Width > 1))
+      {
+        Brush br = new SolidBrush(SystemColors.ButtonHighlight);
+        if ((index == SelectedIndex))
+        {
+          br = new SolidBrush(acC);
+        }
+        graph.FillPath(br, path);
+        br.Dispose();
+      }
+    }
+
+    private void PaintTabBackgroundOff16(Graphics graph, int index, GraphicsPath path)
+    {
+      Rectangle r = GetTabRect(index);
+      if ((r.Height > 1 & r.Width > 1))
+      {
+        Brush br = new SolidBrush(aITaC);
+        if ((index == SelectedIndex))
+        {
+          br = new SolidBrush(acC);
+        }
+        graph.FillPath(br, path);
+        br.Dispose();
+      }
+    }
+
+    private void PaintTabBorder(Graphics graph, int index)
+    {
+      Pen borderPen = new Pen(Color.Transparent);
+      Rectangle r = GetTabRect(index);
+      if ((index == SelectedIndex))
+      {
+        borderPen = new Pen(SystemColors.ControlDarkDark);
+      }
+      graph.DrawLine(borderPen, r.Left, r.Top, r.Right - 1, r.Top);
+      graph.DrawLine(borderPen, r.Left, r.Top, r.Left, r.Bottom);
+      graph.DrawLine(borderPen, r.Right - 1, r.Top, r.Right - 1, r.Bottom);
+      borderPen.Dispose();
+    }
+
+		private void PaintCloseButton(Graphics graph, int index) {
+			graph.SmoothingMode = SmoothingMode.HighQuality;
+			Rectangle r = GetTabRect(index);
+			StringFormat format = new StringFormat() { LineAlignment = StringAlignment.Center, Alignment = StringAlignment.Center };
+			graph.FillEllipse(new SolidBrush(SystemColors.ButtonFace), r.Right - 16, r.Top + 3, 12, 12);
+			graph.DrawString("x", this.Font, new SolidBrush(Color.Black), r.Right - 9, r.Top + 8.5f, format);
+		}
+
+    protected override void OnMouseDown(MouseEventArgs e)
+    {
+      base.OnMouseDown(e);
+			if (!CBT) {
+				return;
+			}
+      for (int i = 0, loopTo = TabPages.Count - 1; i <= loopTo; i++)
+      {
+        Rectangle r = GetTabRect(i);
+        Rectangle closeButton = new Rectangle(r.Right - 16, r.Top + 3, 12, 12);
+        Point p = PointToClient(MousePosition);
+        if ((closeButton.Contains(p) && Interaction.MsgBox("Are you sure you want to close this tab?", MsgBoxStyle.YesNo) == MsgBoxResult.Yes))
+        {
+          if (TabClose != null)
+            TabClose();
+          TabPages.RemoveAt(i);
+          break;
+        }
+      }
+    }
+		
+		private void PaintTabTextMetro(Graphics graph, int index) {
+			Rectangle r = GetTabRect(index);
+			Rectangle r2 = new Rectangle(r.Left + 8, r.Top + 1, r.Width - 6, r.Height);
+			if ((index == 0)) {
+				r2 = new Rectangle(r.Left + r.Height, r.Top + 1, r.Width - r.Height, r.Height);
+			}
+			
+			string s = TabPages[index].Text;
+			StringFormat format = new StringFormat();
+			format.Alignment = StringAlignment.Center;
+			format.LineAlignment = StringAlignment.Center;
+			
+			Brush tbg = null;
+
+			switch (index != SelectedIndex) {
+				case true:
+					tbg = new SolidBrush(aITC);
+					break;
+				default:
+					tbg = new SolidBrush(aTC);
+					break;
+			}
+
+			var font = this.Font;
+			graph.DrawString(s, font, tbg, r, format);
+		}
+
+    private void PaintTabTextOff13(Graphics graph, int index)
+    {
+      Rectangle r = GetTabRect(index);
+      Rectangle r2 = new Rectangle(r.Left + 8, r.Top + 1, r.Width - 6, r.Height);
+      if ((index == 0))
+      {
+        r2 = new Rectangle(r.Left + r.Height, r.Top + 1, r.Width - r.Height, r.Height);
+      }
+      string s = TabPages[index].Text;
+			StringFormat format = new StringFormat();
+      format.Alignment = StringAlignment.Center;
+      format.LineAlignment = StringAlignment.Center;
+      Brush tbg = null;
+      if ((index == SelectedIndex))
+      {
+        graph.DrawString(s, this.Font, new SolidBrush(aTC), r, format);
+      }
+      else
+      {
+        graph.DrawString(s, this.Font, new SolidBrush(aITC), r, format);
+
+      }
+    }
+
+    private void PaintTabTextOff16(Graphics graph, int index)
+    {
+      Rectangle r = GetTabRect(index);
+      Rectangle r2 = new Rectangle(r.Left + 8, r.Top + 1, r.Width - 6, r.Height);
+      if ((index == 0))
+      {
+        r2 = new Rectangle(r.Left + r.Height, r.Top + 1, r.Width - r.Height, r.Height);
+      }
+      string s = TabPages[index].Text;
+			StringFormat format = new StringFormat();
+      format.Alignment = StringAlignment.Center;
+      format.LineAlignment = StringAlignment.Center;
+      Brush tbg = null;
+      if ((index == SelectedIndex))
+      {
+        graph.DrawString(s, this.Font, new SolidBrush(aTC), r, format);
+      }
+      else
+      {
+        graph.DrawString(s, this.Font, new SolidBrush(Color.White), r, format);
+      }
+    }
+  }
+}
