@@ -147,7 +147,8 @@ namespace draroVel
 					if (SelectedIndex != i) {
 						var rect = GetTabRect(i);
 						var Right = rect.Right;
-						e.Graphics.DrawLine(new Pen(metLColor2, 6f), rect.Left, rect.Bottom + 1, Right, rect.Bottom + 1);
+						using (Pen lPen = new Pen(metLColor2, 6f))
+							e.Graphics.DrawLine(lPen, rect.Left, rect.Bottom + 1, Right, rect.Bottom + 1);
 					}
 				}
 			}
@@ -204,7 +205,8 @@ namespace draroVel
 			}
 			Rectangle lastTab = GetTabRect(TabPages.Count - 1);
 			RectangleF lastTabStripRec = new RectangleF(lastTab.X + lastTab.Width, lastTab.Y, Width - 5 - (lastTab.X + lastTab.Width), lastTab.Height + 2);
-			e.Graphics.FillRectangle(new SolidBrush(aITaC), lastTabStripRec);
+			using (SolidBrush sBrush = new SolidBrush(aITaC))
+				e.Graphics.FillRectangle(sBrush, lastTabStripRec);
 		}
 
     protected void PaintTransparentBackground(Graphics g, Rectangle clipRect)
@@ -229,8 +231,8 @@ namespace draroVel
       }
       else
       { 
-				LinearGradientBrush gBrush = new LinearGradientBrush(this.Bounds, Color.Yellow, SystemColors.ControlLight, LinearGradientMode.Vertical);
-        g.FillRectangle(new SolidBrush(Color.Yellow), this.Bounds);
+				LinearGradientBrush gBrush = new LinearGradientBrush(clipRect, Color.Yellow, SystemColors.ControlLight, LinearGradientMode.Vertical);
+        g.FillRectangle(gBrush, clipRect);
 				gBrush.Dispose();
 
 			}
@@ -248,6 +250,7 @@ namespace draroVel
 					}
 					break;
 				case TabStyle.Office2013:
+					path.Dispose();
 					path = GetPathN(index);
 					PaintTabBackgroundOff13(e.Graphics, index, path);
 					PaintTabBorder(e.Graphics, index);
@@ -257,6 +260,7 @@ namespace draroVel
 					}
 					break;
 				case TabStyle.Office2016:
+					path.Dispose();
 					path = GetPathN2(index);
 					PaintTabBackgroundOff16(e.Graphics, index, path);
 					PaintTabTextOff16(e.Graphics, index);
@@ -265,6 +269,7 @@ namespace draroVel
 					}
 					break;
 			}
+			path.Dispose();
     }
 
     private GraphicsPath GetPath(int index)
@@ -337,6 +342,7 @@ namespace draroVel
 				Brush br = new SolidBrush(Color.Transparent);
 				if ((index == SelectedIndex))
 				{
+					br.Dispose();
 					br = new SolidBrush(Color.Transparent);
 				}
 				graph.FillPath(br, path);
@@ -352,6 +358,7 @@ namespace draroVel
         Brush br = new SolidBrush(SystemColors.ButtonHighlight);
         if ((index == SelectedIndex))
         {
+          br.Dispose();
           br = new SolidBrush(acC);
         }
         graph.FillPath(br, path);
@@ -367,6 +374,7 @@ namespace draroVel
         Brush br = new SolidBrush(aITaC);
         if ((index == SelectedIndex))
         {
+          br.Dispose();
           br = new SolidBrush(acC);
         }
         graph.FillPath(br, path);
@@ -380,6 +388,7 @@ namespace draroVel
       Rectangle r = GetTabRect(index);
       if ((index == SelectedIndex))
       {
+        borderPen.Dispose();
         borderPen = new Pen(SystemColors.ControlDarkDark);
       }
       graph.DrawLine(borderPen, r.Left, r.Top, r.Right - 1, r.Top);
@@ -392,8 +401,9 @@ namespace draroVel
 			graph.SmoothingMode = SmoothingMode.HighQuality;
 			Rectangle r = GetTabRect(index);
 			StringFormat format = new StringFormat() { LineAlignment = StringAlignment.Center, Alignment = StringAlignment.Center };
-			graph.FillEllipse(new SolidBrush(SystemColors.ButtonFace), r.Right - 16, r.Top + 3, 12, 12);
-			graph.DrawString("x", this.Font, new SolidBrush(Color.Black), r.Right - 9, r.Top + 8.5f, format);
+			graph.FillEllipse(SystemBrushes.ButtonFace, r.Right - 16, r.Top + 3, 12, 12);
+			graph.DrawString("x", this.Font, Brushes.Black, r.Right - 9, r.Top + 8.5f, format);
+			format.Dispose();
 		}
 
     protected override void OnMouseDown(MouseEventArgs e)
@@ -442,6 +452,8 @@ namespace draroVel
 
 			var font = this.Font;
 			graph.DrawString(s, font, tbg, r, format);
+			tbg.Dispose();
+			format.Dispose();
 		}
 
     private void PaintTabTextOff13(Graphics graph, int index)
@@ -459,13 +471,16 @@ namespace draroVel
       Brush tbg = null;
       if ((index == SelectedIndex))
       {
-        graph.DrawString(s, this.Font, new SolidBrush(aTC), r, format);
+        using (Brush br = new SolidBrush(aTC))
+          graph.DrawString(s, this.Font, br, r, format);
       }
       else
       {
-        graph.DrawString(s, this.Font, new SolidBrush(aITC), r, format);
+        using (Brush br = new SolidBrush(aITC))
+          graph.DrawString(s, this.Font, br, r, format);
 
       }
+      format.Dispose();
     }
 
     private void PaintTabTextOff16(Graphics graph, int index)
@@ -483,12 +498,15 @@ namespace draroVel
       Brush tbg = null;
       if ((index == SelectedIndex))
       {
-        graph.DrawString(s, this.Font, new SolidBrush(aTC), r, format);
+        using (Brush br = new SolidBrush(aTC))
+          graph.DrawString(s, this.Font, br, r, format);
       }
       else
       {
-        graph.DrawString(s, this.Font, new SolidBrush(Color.White), r, format);
+        using (Brush br = new SolidBrush(Color.White))
+          graph.DrawString(s, this.Font, br, r, format);
       }
+      format.Dispose();
     }
   }
 }
