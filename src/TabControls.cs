@@ -10,58 +10,58 @@ namespace draroVel
     public delegate void TabCloseEventHandler();
     public event TabCloseEventHandler TabClose;
 
-    private Color txtColor;
+    private Color colorBottom;
 
     public Color zColorBottom
     {
-      get { return txtColor; }
-      set { txtColor = value; Invalidate(); }
+      get { return colorBottom; }
+      set { colorBottom = value; Invalidate(); }
     }
 
-    private Color metLColor;
+    private Color metroLineColor2;
 
     public Color zMetroLineColor2
     {
-      get { return metLColor; }
-      set { metLColor = value; Invalidate(); }
+      get { return metroLineColor2; }
+      set { metroLineColor2 = value; Invalidate(); }
     }
 
-		private Color acC;
+		private Color activeTabColor;
 		
     public Color zActiveTabColor {
-      get { return acC; }
-      set { acC = value; Invalidate(); }
+      get { return activeTabColor; }
+      set { activeTabColor = value; Invalidate(); }
 		}
 
-    private Color metLColor2;
+    private Color metroLineColor;
 
     public Color zMetroLineColor
     {
-      get { return metLColor2; }
-      set { metLColor2 = value; Invalidate(); }
+      get { return metroLineColor; }
+      set { metroLineColor = value; Invalidate(); }
     }
-    private Color aTC;
+    private Color activeTextColor;
 
     public Color zActiveTextColor
     {
-      get { return aTC; }
-      set { aTC = value; Invalidate(); }
+      get { return activeTextColor; }
+      set { activeTextColor = value; Invalidate(); }
     }
-    private Color aITC;
+    private Color inactiveTextColor;
 
     public Color zInactiveTextColor
     {
-      get { return aITC; }
-      set { aITC = value; Invalidate(); }
+      get { return inactiveTextColor; }
+      set { inactiveTextColor = value; Invalidate(); }
     }
-		private Color aITaC;
+		private Color inactiveTabColor;
 		
     public Color zInactiveTabColor {
-      get { return aITaC; }
-      set { aITaC = value; Invalidate(); }
+      get { return inactiveTabColor; }
+      set { inactiveTabColor = value; Invalidate(); }
 		}
 		
-		private TabStyle zTS;
+		private TabStyle tabStyle;
 		public enum TabStyle {
       Metro,
       Office2013,
@@ -70,16 +70,16 @@ namespace draroVel
 		
     public TabStyle zTabStyle
     {
-      get { return zTS; }
-      set { zTS = value; Invalidate(); }
+      get { return tabStyle; }
+      set { tabStyle = value; Invalidate(); }
 		}
 
-    private bool CBT;
+    private bool addCloseButton;
 
     public bool zAddCloseButton
     {
-      get { return CBT; }
-      set { CBT = value; Invalidate(); }
+      get { return addCloseButton; }
+      set { addCloseButton = value; Invalidate(); }
     }
 
     public TabControls()
@@ -89,15 +89,15 @@ namespace draroVel
       Padding = new Point(9, 0);
       ItemSize = new Size(0, 30);
 
-			txtColor = Color.White;
-			metLColor = Color.Yellow;
-			metLColor2 = Color.Gray;
-			acC = SystemColors.ButtonHighlight;
-			zTS = TabStyle.Office2013;
-			CBT = true;
-			aTC = SystemColors.ControlText;
-			aITC = SystemColors.ControlText;
-			aITaC = SystemColors.HotTrack;
+			colorBottom = Color.White;
+			metroLineColor2 = Color.Yellow;
+			metroLineColor = Color.Gray;
+			activeTabColor = SystemColors.ButtonHighlight;
+			tabStyle = TabStyle.Office2013;
+			addCloseButton = true;
+			activeTextColor = SystemColors.ControlText;
+			inactiveTextColor = SystemColors.ControlText;
+			inactiveTabColor = SystemColors.HotTrack;
 			
       SetStyle(ControlStyles.SupportsTransparentBackColor, true);
       SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
@@ -112,7 +112,7 @@ namespace draroVel
       if (TabCount > 0)
         for (int i = 0; i <= TabCount - 1; i++)
           PaintTab(e, i);
-      switch (zTS) {
+      switch (tabStyle) {
         case TabStyle.Metro:
           OnPaintMetro(e);
           break;
@@ -126,7 +126,7 @@ namespace draroVel
 		}
 		
 		private void OnPaintMetro(PaintEventArgs e) {
-			Pen aPen = new Pen(metLColor, 6f);
+			Pen aPen = new Pen(metroLineColor2, 6f);
 			switch (SelectedIndex) {
 				case var @case when @case == 0:
 					Rectangle s = GetTabRect(SelectedIndex);
@@ -147,7 +147,7 @@ namespace draroVel
 					if (SelectedIndex != i) {
 						var rect = GetTabRect(i);
 						var Right = rect.Right;
-						using (Pen lPen = new Pen(metLColor2, 6f))
+						using (Pen lPen = new Pen(metroLineColor, 6f))
 							e.Graphics.DrawLine(lPen, rect.Left, rect.Bottom + 1, Right, rect.Bottom + 1);
 					}
 				}
@@ -156,7 +156,7 @@ namespace draroVel
 		}
 		
 		private void OnPaintOff13(PaintEventArgs e) {
-			Pen cPen = new Pen(acC, 3f);
+			Pen cPen = new Pen(activeTabColor, 3f);
 			Rectangle bordB;
 			if (TabCount > 0) {
 				bordB = TabPages[0].Bounds;
@@ -184,7 +184,7 @@ namespace draroVel
 		}
 		
 		private void OnPaintOff16(PaintEventArgs e) {
-			Pen cPen = new Pen(acC, 6f);
+			Pen cPen = new Pen(activeTabColor, 6f);
 			switch (SelectedIndex) {
 				case var @case when @case == 0:
 					Rectangle s = GetTabRect(SelectedIndex);
@@ -205,7 +205,7 @@ namespace draroVel
 			}
 			Rectangle lastTab = GetTabRect(TabPages.Count - 1);
 			RectangleF lastTabStripRec = new RectangleF(lastTab.X + lastTab.Width, lastTab.Y, Width - 5 - (lastTab.X + lastTab.Width), lastTab.Height + 2);
-			using (SolidBrush sBrush = new SolidBrush(aITaC))
+			using (SolidBrush sBrush = new SolidBrush(inactiveTabColor))
 				e.Graphics.FillRectangle(sBrush, lastTabStripRec);
 		}
 
@@ -241,11 +241,11 @@ namespace draroVel
     private void PaintTab(PaintEventArgs e, int index)
     {
       GraphicsPath path = GetPath(index);
-			switch (zTS) {
+			switch (tabStyle) {
 				case TabStyle.Metro:
 					PaintTabBackgroundMetro(e.Graphics, index, path);
 					PaintTabTextMetro(e.Graphics, index);
-					if (CBT) {
+					if (addCloseButton) {
 						PaintCloseButton(e.Graphics, index);
 					}
 					break;
@@ -255,7 +255,7 @@ namespace draroVel
 					PaintTabBackgroundOff13(e.Graphics, index, path);
 					PaintTabBorder(e.Graphics, index);
 					PaintTabTextOff13(e.Graphics, index);
-					if (CBT) {
+					if (addCloseButton) {
 						PaintCloseButton(e.Graphics, index);
 					}
 					break;
@@ -264,7 +264,7 @@ namespace draroVel
 					path = GetPathN2(index);
 					PaintTabBackgroundOff16(e.Graphics, index, path);
 					PaintTabTextOff16(e.Graphics, index);
-					if (CBT) {
+					if (addCloseButton) {
 						PaintCloseButton(e.Graphics, index);
 					}
 					break;
@@ -359,7 +359,7 @@ namespace draroVel
         if ((index == SelectedIndex))
         {
           br.Dispose();
-          br = new SolidBrush(acC);
+          br = new SolidBrush(activeTabColor);
         }
         graph.FillPath(br, path);
         br.Dispose();
@@ -371,11 +371,11 @@ namespace draroVel
       Rectangle r = GetTabRect(index);
       if ((r.Height > 1 & r.Width > 1))
       {
-        Brush br = new SolidBrush(aITaC);
+        Brush br = new SolidBrush(inactiveTabColor);
         if ((index == SelectedIndex))
         {
           br.Dispose();
-          br = new SolidBrush(acC);
+          br = new SolidBrush(activeTabColor);
         }
         graph.FillPath(br, path);
         br.Dispose();
@@ -409,7 +409,7 @@ namespace draroVel
     protected override void OnMouseDown(MouseEventArgs e)
     {
       base.OnMouseDown(e);
-			if (!CBT) {
+			if (!addCloseButton) {
 				return;
 			}
       for (int i = 0, loopTo = TabPages.Count - 1; i <= loopTo; i++)
@@ -443,10 +443,10 @@ namespace draroVel
 
 			switch (index != SelectedIndex) {
 				case true:
-					tbg = new SolidBrush(aITC);
+					tbg = new SolidBrush(inactiveTextColor);
 					break;
 				default:
-					tbg = new SolidBrush(aTC);
+					tbg = new SolidBrush(activeTextColor);
 					break;
 			}
 
@@ -471,12 +471,12 @@ namespace draroVel
       Brush tbg = null;
       if ((index == SelectedIndex))
       {
-        using (Brush br = new SolidBrush(aTC))
+        using (Brush br = new SolidBrush(activeTextColor))
           graph.DrawString(s, this.Font, br, r, format);
       }
       else
       {
-        using (Brush br = new SolidBrush(aITC))
+        using (Brush br = new SolidBrush(inactiveTextColor))
           graph.DrawString(s, this.Font, br, r, format);
 
       }
@@ -498,7 +498,7 @@ namespace draroVel
       Brush tbg = null;
       if ((index == SelectedIndex))
       {
-        using (Brush br = new SolidBrush(aTC))
+        using (Brush br = new SolidBrush(activeTextColor))
           graph.DrawString(s, this.Font, br, r, format);
       }
       else
