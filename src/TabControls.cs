@@ -157,14 +157,14 @@ namespace draroVel
 		
 		private void OnPaintOff13(PaintEventArgs e) {
 			Pen cPen = new Pen(activeTabColor, 3f);
-			Rectangle bordB;
+			Rectangle borderBounds;
 			if (TabCount > 0) {
-				bordB = TabPages[0].Bounds;
+				borderBounds = TabPages[0].Bounds;
 				if (SelectedTab != null) {
-					bordB = SelectedTab.Bounds;
+					borderBounds = SelectedTab.Bounds;
 				}
-				bordB.Inflate(2, 2);
-				ControlPaint.DrawBorder(e.Graphics, bordB, SystemColors.ControlDarkDark, ButtonBorderStyle.Solid);
+				borderBounds.Inflate(2, 2);
+				ControlPaint.DrawBorder(e.Graphics, borderBounds, SystemColors.ControlDarkDark, ButtonBorderStyle.Solid);
 			}
 			switch (SelectedIndex) {
 				case var @case when @case == 0:
@@ -251,7 +251,7 @@ namespace draroVel
 					break;
 				case TabStyle.Office2013:
 					path.Dispose();
-					path = GetPathN(index);
+					path = GetPathOff13(index);
 					PaintTabBackgroundOff13(e.Graphics, index, path);
 					PaintTabBorder(e.Graphics, index);
 					PaintTabTextOff13(e.Graphics, index);
@@ -261,7 +261,7 @@ namespace draroVel
 					break;
 				case TabStyle.Office2016:
 					path.Dispose();
-					path = GetPathN2(index);
+					path = GetPathOff16(index);
 					PaintTabBackgroundOff16(e.Graphics, index, path);
 					PaintTabTextOff16(e.Graphics, index);
 					if (addCloseButton) {
@@ -292,7 +292,7 @@ namespace draroVel
       return path;
     }
 
-    private GraphicsPath GetPathN(int index)
+    private GraphicsPath GetPathOff13(int index)
     {
       GraphicsPath path = new GraphicsPath();
       path.Reset();
@@ -314,7 +314,7 @@ namespace draroVel
       return path;
     }
 
-    private GraphicsPath GetPathN2(int index)
+    private GraphicsPath GetPathOff16(int index)
     {
       GraphicsPath path = new GraphicsPath();
       path.Reset();
