@@ -128,12 +128,12 @@ namespace draroVel
 		private void OnPaintMetro(PaintEventArgs e) {
 			Pen aPen = new Pen(metroLineColor2, 6f);
 			switch (SelectedIndex) {
-				case var @case when @case == 0:
+				case 0:
 					Rectangle s = GetTabRect(SelectedIndex);
 					var q = s.Right;
 					e.Graphics.DrawLine(aPen, s.Left, s.Bottom + 1, q, s.Bottom + 1);
 					break;
-				case var case1 when case1 == -1: //No tabcontrols in tabcontrol
+				case -1: //No tabcontrols in tabcontrol
 					break;
 				default:
 					Rectangle rect = GetTabRect(SelectedIndex);
@@ -167,12 +167,12 @@ namespace draroVel
 				ControlPaint.DrawBorder(e.Graphics, borderBounds, SystemColors.ControlDarkDark, ButtonBorderStyle.Solid);
 			}
 			switch (SelectedIndex) {
-				case var @case when @case == 0:
+				case 0:
 					Rectangle s = GetTabRect(SelectedIndex);
 					var q = s.Right;
 					e.Graphics.DrawLine(cPen, s.Left, s.Bottom + 1, q - 1, s.Bottom + 1);
 					break;
-				case var case1 when case1 == -1: //No tabcontrols in tabcontrol
+				case -1: //No tabcontrols in tabcontrol
 					break;
 				default:
 					Rectangle rect = GetTabRect(SelectedIndex);
@@ -186,12 +186,12 @@ namespace draroVel
 		private void OnPaintOff16(PaintEventArgs e) {
 			Pen cPen = new Pen(activeTabColor, 6f);
 			switch (SelectedIndex) {
-				case var @case when @case == 0:
+				case 0:
 					Rectangle s = GetTabRect(SelectedIndex);
 					var q = s.Right;
 					e.Graphics.DrawLine(cPen, s.Left + 3, s.Bottom + 1, q - 1, s.Bottom + 1);
 					break;
-				case var case1 when case1 == -1: //No tabcontrols in tabcontrol
+				case -1: //No tabcontrols in tabcontrol
 					break;
 				default:
 					Rectangle rect = GetTabRect(SelectedIndex);
