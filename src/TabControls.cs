@@ -83,7 +83,6 @@ namespace draroVel
     }
 
     public TabControls()
-      : base()
     {
       SetStyle(ControlStyles.UserPaint, true);
       Padding = new Point(9, 0);
@@ -130,25 +129,22 @@ namespace draroVel
 			switch (SelectedIndex) {
 				case 0:
 					Rectangle s = GetTabRect(SelectedIndex);
-					var q = s.Right;
-					e.Graphics.DrawLine(aPen, s.Left, s.Bottom + 1, q, s.Bottom + 1);
+					e.Graphics.DrawLine(aPen, s.Left, s.Bottom + 1, s.Right, s.Bottom + 1);
 					break;
 				case -1: //No tabcontrols in tabcontrol
 					break;
 				default:
 					Rectangle rect = GetTabRect(SelectedIndex);
-					var Right = rect.Right;
-					e.Graphics.DrawLine(aPen, rect.Left , rect.Bottom + 1, Right, rect.Bottom + 1);
+					e.Graphics.DrawLine(aPen, rect.Left , rect.Bottom + 1, rect.Right, rect.Bottom + 1);
 					break;
 			}
 
 			if (TabCount > 0) {
-				for (int i = 0, loopTo = TabCount - 1; i <= loopTo; i++) {
+				for (int i = 0; i <= TabCount - 1; i++) {
 					if (SelectedIndex != i) {
 						var rect = GetTabRect(i);
-						var Right = rect.Right;
 						using (Pen lPen = new Pen(metroLineColor, 6f))
-							e.Graphics.DrawLine(lPen, rect.Left, rect.Bottom + 1, Right, rect.Bottom + 1);
+							e.Graphics.DrawLine(lPen, rect.Left, rect.Bottom + 1, rect.Right, rect.Bottom + 1);
 					}
 				}
 			}
@@ -169,15 +165,13 @@ namespace draroVel
 			switch (SelectedIndex) {
 				case 0:
 					Rectangle s = GetTabRect(SelectedIndex);
-					var q = s.Right;
-					e.Graphics.DrawLine(cPen, s.Left, s.Bottom + 1, q - 1, s.Bottom + 1);
+					e.Graphics.DrawLine(cPen, s.Left, s.Bottom + 1, s.Right - 1, s.Bottom + 1);
 					break;
 				case -1: //No tabcontrols in tabcontrol
 					break;
 				default:
 					Rectangle rect = GetTabRect(SelectedIndex);
-					var Right = rect.Right;
-					e.Graphics.DrawLine(cPen, rect.Left + 1, rect.Bottom + 1, Right - 1, rect.Bottom + 1);
+					e.Graphics.DrawLine(cPen, rect.Left + 1, rect.Bottom + 1, rect.Right - 1, rect.Bottom + 1);
 					break;
 			}
 			cPen.Dispose();
@@ -188,15 +182,13 @@ namespace draroVel
 			switch (SelectedIndex) {
 				case 0:
 					Rectangle s = GetTabRect(SelectedIndex);
-					var q = s.Right;
-					e.Graphics.DrawLine(cPen, s.Left + 3, s.Bottom + 1, q - 1, s.Bottom + 1);
+					e.Graphics.DrawLine(cPen, s.Left + 3, s.Bottom + 1, s.Right - 1, s.Bottom + 1);
 					break;
 				case -1: //No tabcontrols in tabcontrol
 					break;
 				default:
 					Rectangle rect = GetTabRect(SelectedIndex);
-					var Right = rect.Right;
-					e.Graphics.DrawLine(cPen, rect.Left + 1, rect.Bottom + 1, Right - 1, rect.Bottom + 1);
+					e.Graphics.DrawLine(cPen, rect.Left + 1, rect.Bottom + 1, rect.Right - 1, rect.Bottom + 1);
 					break;
 			}
 			cPen.Dispose();
@@ -219,14 +211,14 @@ namespace draroVel
         g.SmoothingMode = SmoothingMode.HighSpeed;
         try
         {
-          g.TranslateTransform((float)(0 - Location.X), (float)(0 - Location.Y));
-          InvokePaintBackground((Control)Parent, e);
-          InvokePaint((Control)Parent, e);
+          g.TranslateTransform(-Location.X, -Location.Y);
+          InvokePaintBackground(Parent, e);
+          InvokePaint(Parent, e);
         }
         finally
         {
           g.Restore(state);
-          clipRect.Offset(0 - Location.X, 0 - Location.Y);
+          clipRect.Offset(-Location.X, -Location.Y);
         }
       }
       else
@@ -412,7 +404,7 @@ namespace draroVel
 			if (!addCloseButton) {
 				return;
 			}
-      for (int i = 0, loopTo = TabPages.Count - 1; i <= loopTo; i++)
+      for (int i = 0; i <= TabPages.Count - 1; i++)
       {
         Rectangle r = GetTabRect(i);
         Rectangle closeButton = new Rectangle(r.Right - 16, r.Top + 3, 12, 12);
@@ -450,8 +442,7 @@ namespace draroVel
 					break;
 			}
 
-			var font = this.Font;
-			graph.DrawString(s, font, tbg, r, format);
+			graph.DrawString(s, this.Font, tbg, r, format);
 			tbg.Dispose();
 			format.Dispose();
 		}
@@ -468,7 +459,6 @@ namespace draroVel
 			StringFormat format = new StringFormat();
       format.Alignment = StringAlignment.Center;
       format.LineAlignment = StringAlignment.Center;
-      Brush tbg = null;
       if ((index == SelectedIndex))
       {
         using (Brush br = new SolidBrush(activeTextColor))
@@ -495,7 +485,6 @@ namespace draroVel
 			StringFormat format = new StringFormat();
       format.Alignment = StringAlignment.Center;
       format.LineAlignment = StringAlignment.Center;
-      Brush tbg = null;
       if ((index == SelectedIndex))
       {
         using (Brush br = new SolidBrush(activeTextColor))
