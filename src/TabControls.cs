@@ -139,16 +139,17 @@ namespace draroVel
 					break;
 			}
 
+			Pen lPen = new Pen(metroLineColor, 6f);
 			if (TabCount > 0) {
 				for (int i = 0; i <= TabCount - 1; i++) {
 					if (SelectedIndex != i) {
 						var rect = GetTabRect(i);
-						using (Pen lPen = new Pen(metroLineColor, 6f))
-							e.Graphics.DrawLine(lPen, rect.Left, rect.Bottom + 1, rect.Right, rect.Bottom + 1);
+						e.Graphics.DrawLine(lPen, rect.Left, rect.Bottom + 1, rect.Right, rect.Bottom + 1);
 					}
 				}
 			}
 			aPen.Dispose();
+			lPen.Dispose();
 		}
 		
 		private void OnPaintOff13(PaintEventArgs e) {
